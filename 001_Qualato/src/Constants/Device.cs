@@ -1,0 +1,7 @@
+namespace Qualato.Constants
+{
+    public enum Device
+    {
+        Android, Ios
+    }
+}
