@@ -99,7 +99,7 @@ namespace Qualato.Droid
 
             ProgressDialog spinner = ProgressDialog.Show(this, ResourceUtils.GetString(Resource.String.LoggingInTitle), ResourceUtils.GetString(Resource.String.LoggingInMessage));
 
-            ApiResult<Models.UserService.LoginModel> loginResult = await new UserService().Login(username, password, Device.Android);
+            ApiResult<Qualato.Models.UserService.LoginModel> loginResult = await new UserService().Login(username, password, Device.Android);
 
             if (loginResult.Success)
             {
@@ -145,7 +145,7 @@ namespace Qualato.Droid
         private void CreateButtonOnClick(object sender, EventArgs eventArgs)
         {
 			// Sign-up happens on the website, opened in the browser rather than in the app.
-			Intent registerIntent = new Intent(Intent.ActionView, AndroidStringUtils.ToAndroidUri("https://webshop.example/register-member"));
+			Intent registerIntent = new Intent(Intent.ActionView, AndroidStringUtils.ToAndroidUri(UrlConstants.CreateAccount));
 			StartActivity(registerIntent);
         }
 
@@ -156,7 +156,7 @@ namespace Qualato.Droid
 
 		private void ForgotButtonOnClick(object sender, EventArgs eventArgs)
 		{
-			Intent forgotIntent = new Intent(Intent.ActionView, AndroidStringUtils.ToAndroidUri("https://webshop.example/forgot-password"));
+			Intent forgotIntent = new Intent(Intent.ActionView, AndroidStringUtils.ToAndroidUri(UrlConstants.ForgotPassword));
 			StartActivity(forgotIntent);
 		}
     }

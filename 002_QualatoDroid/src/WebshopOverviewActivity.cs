@@ -14,7 +14,6 @@ using Android.Support.V4.View;
 using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Qualato.Api;
@@ -112,6 +111,7 @@ namespace Qualato.Droid
 
             GridLayoutManager layoutManager = new GridLayoutManager(this, columns);
             _recyclerView.SetLayoutManager(layoutManager);
+            _recyclerView.AddItemDecoration(new ItemOffsetDecoration(this, Resource.Dimension.item_offset));
             _adapter = new QualatoAdapter<WebshopModel, AllWebshopsViewHolder>(_items, Resource.Layout.WebshopSearchModel,
                 x => new AllWebshopsViewHolder(x));
             _adapter.ItemClicked += WebshopOnClicked;
@@ -346,8 +346,8 @@ namespace Qualato.Droid
 
             // Both values are written through the shared editor, and only the Apply call
             // afterwards saves them.
-            PreferenceUtils.SetPreference(Resource.String.pref_token, result.Result.Token, activity);
-            PreferenceUtils.SetPreference(Resource.String.pref_userId, result.Result.UserId, activity);
+            PreferenceUtils.SetPreference(Resource.String.App_SessionToken, result.Result.Token, activity);
+            PreferenceUtils.SetPreference(Resource.String.App_UserId, result.Result.UserId, activity);
             PreferenceUtils.Apply();
         }
 

@@ -35,12 +35,17 @@ namespace Qualato.Droid.ViewHolders
             _webshopName.Text = model.WebshopName ?? Resource.String.defaultName.GetString();
             _cashback.Text = cashbackMax;
 
-            // Only the placeholder hides the cashback and turns off clicks. Nothing restores them
-            // here, so a recycled view keeps these settings for real webshops.
+            // Only the placeholder hides the cashback and turns off clicks; a real webshop sets both
+            // back, as a recycled view may still hold the placeholder's settings.
             if (model.Id == "-951")
             {
                 _cashback.Visibility = ViewStates.Invisible;
                 _itemView.Clickable = false;
+            }
+            else
+            {
+                _cashback.Visibility = ViewStates.Visible;
+                _itemView.Clickable = true;
             }
 
             // Every image is resized to 150x100 before it goes into the view.
