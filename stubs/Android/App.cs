@@ -97,7 +97,6 @@ namespace Android.Content
 {
     public enum FileCreationMode
     {
-        Private = 0,
         MultiProcess = 4
     }
 
@@ -180,7 +179,6 @@ namespace Android.Content.Res
 {
     public enum Orientation
     {
-        Undefined = 0,
         Portrait = 1,
         Landscape = 2
     }

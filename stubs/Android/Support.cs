@@ -19,9 +19,9 @@ namespace Android.Support.V7.App
 {
     public class AppCompatActivity : Activity
     {
-        public Toolbar SupportActionBar { get; private set; }
-
-        public void SetSupportActionBar(Toolbar toolbar) => SupportActionBar = toolbar;
+        public void SetSupportActionBar(Toolbar toolbar)
+        {
+        }
     }
 
     public class ActionBarDrawerToggle : Java.Lang.Object
@@ -73,7 +73,6 @@ namespace Android.Support.V7.Widget
         public class QueryTextSubmitEventArgs(string query) : EventArgs
         {
             public string Query => query;
-            public bool Handled { get; set; }
         }
     }
 

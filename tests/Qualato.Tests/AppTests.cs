@@ -31,7 +31,7 @@ namespace Qualato.Tests
 
         private static string Text(string id) => Phone.Find<TextView>(id).Text;
 
-        private static ISharedPreferences Preferences => Android.App.Application.Context.GetSharedPreferences("main", FileCreationMode.Private);
+        private static ISharedPreferences Preferences => Android.App.Application.Context.GetSharedPreferences("main", FileCreationMode.MultiProcess);
 
         private static RecyclerView.ViewHolder[] Grid() =>
             Phone.Find<RecyclerView>("allWebshopList").Holders.Where(h => h.AdapterPosition >= 0).ToArray();
