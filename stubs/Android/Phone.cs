@@ -184,7 +184,7 @@ namespace AndroidStub
             }
         });
 
-        public static T Find<T>(string id) where T : View => (T)Top.ContentView.Descendants().First(v => v.Id != 0 && Names[v.Id] == id);
+        public static T Find<T>(string id) where T : View => Top.FindViewById<T>(Ids["id/" + id]);
 
         public static string Screen()
         {
