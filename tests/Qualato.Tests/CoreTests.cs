@@ -128,16 +128,20 @@ namespace Qualato.Tests
         [Fact]
         public async Task UnreachableService_GivesInvalidData()
         {
-            Environment.SetEnvironmentVariable("QUALATO_API_URL", "http://127.0.0.1:9/");
-            try
+            // Nothing listens on port 9; a wrong path gets a 404 with an empty body.
+            foreach (var url in new[] { "http://127.0.0.1:9/", StandIns.Url + "missing/" })
             {
-                var result = await _users.Login("anna.devries@example.com", "welkom01", Device.Android);
-                Assert.False(result.Success);
-                Assert.Equal("invalid_data", result.Reason);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("QUALATO_API_URL", StandIns.Url);
+                Environment.SetEnvironmentVariable("QUALATO_API_URL", url);
+                try
+                {
+                    var result = await _users.Login("anna.devries@example.com", "welkom01", Device.Android);
+                    Assert.False(result.Success);
+                    Assert.Equal("invalid_data", result.Reason);
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("QUALATO_API_URL", StandIns.Url);
+                }
             }
         }
 
@@ -147,7 +151,7 @@ namespace Qualato.Tests
             Assert.True("anna.devries@example.com".IsEmail());
             Assert.True("bob-1@shop.co.uk".IsEmail());
             Assert.False("anna@example".IsEmail());
-            Assert.False("anna@example.info".IsEmail());
+            Assert.True("anna@example.info".IsEmail());
             Assert.False("no at.example.com".IsEmail());
             Assert.True(" \t".IsEmpty());
             Assert.True(((string)null).IsEmpty());

@@ -46,7 +46,8 @@ namespace Qualato.Api
                 var httpResult = await http.GetAsync(url);
                 var response = await httpResult.Content.ReadAsStringAsync();
 
-                return JsonConvert.DeserializeObject<ApiResult<TResult>>(response);
+                // An empty body, as with an error status, reads as null and counts as invalid data.
+                return JsonConvert.DeserializeObject<ApiResult<TResult>>(response) ?? new ApiResult<TResult>(false, "invalid_data");
             }
             catch (System.Exception)
             {

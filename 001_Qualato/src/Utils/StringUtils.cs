@@ -17,7 +17,7 @@ namespace Qualato.Utils
 
         public static bool IsEmail(this string str)
         {
-            return !str.IsEmpty() && Regex.Match(str, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$").Success;
+            return !str.IsEmpty() && Regex.Match(str, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$").Success;
         }
     }
 }
