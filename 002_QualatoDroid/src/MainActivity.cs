@@ -64,6 +64,7 @@ namespace Qualato.Droid
                 
                 if (valid)
                 {
+                    spinner.Dismiss();
                     SilentLogin(token, userid.Value);
 
                     return;
@@ -109,6 +110,7 @@ namespace Qualato.Droid
                 PreferenceUtils.SetPreference(Resource.String.App_UserId, loginResult.Result.UserId, this, "main");
                 PreferenceUtils.Apply();
 
+                spinner.Dismiss();
                 StartActivity(typeof (WebshopOverviewActivity));
                 // Finishing removes the login screen from the back stack, so Back from the
                 // overview does not return here.

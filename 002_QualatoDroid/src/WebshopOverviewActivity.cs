@@ -36,7 +36,7 @@ namespace Qualato.Droid
     /// the activity, so OnCreate and its network loads run only once.
     /// </summary>
     [Activity(Label = "Webshops", MainLauncher = false, Icon = "@drawable/icon",
-        ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenLayout)]
+        ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.ScreenLayout)]
     public class WebshopOverviewActivity : AppCompatActivity, NavigationView.IOnNavigationItemSelectedListener,
         ExpandableListView.IOnChildClickListener
     {
@@ -96,8 +96,8 @@ namespace Qualato.Droid
             var pop = await _webshopService.GetMostPopulairWebshopsData();
 
             // This same list becomes the adapter's Items, so later Clear and AddRange calls on
-            // _adapter.Items also change _items.
-            _items = pop.ToList();
+            // _adapter.Items also change _items. A failed load gives an empty grid.
+            _items = pop?.ToList() ?? new List<WebshopModel>();
 
             _recyclerView = FindViewById<RecyclerView>(Resource.Id.allWebshopList);
 
@@ -125,10 +125,17 @@ namespace Qualato.Droid
 
         /// <summary>
         /// Only the span count is updated here, because the activity is not recreated on rotation.
+        /// Before OnCreate has made the grid there is none to update; OnCreate reads the orientation
+        /// then.
         /// </summary>
         public override void OnConfigurationChanged(Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
+
+            if (_recyclerView == null)
+            {
+                return;
+            }
 
             var lm = (GridLayoutManager) _recyclerView.GetLayoutManager();
 
@@ -239,8 +246,8 @@ namespace Qualato.Droid
             _adapter.NotifyDataSetChanged();
 
             // Not awaited. The list is cleared at once and fills in when the load finishes. The
-            // result and item are handed back to the UI thread through FinalizeDataChange and
-            // RunOnUiThread.
+            // adapter's list is filled, and the result and item are handed back, on the UI thread
+            // through RunOnUiThread and FinalizeDataChange.
             Task.Factory.StartNew(async () =>
             {
                 var item = _categoriesList[groupPosition].Items[childPosition];
@@ -272,7 +279,7 @@ namespace Qualato.Droid
                         return false;
                     }
 
-                    _adapter.Items.AddRange(webshopsResult.Result);
+                    RunOnUiThread(() => _adapter.Items.AddRange(webshopsResult.Result));
                     FinalizeDataChange(item);
                     return true;
                 }
@@ -294,7 +301,7 @@ namespace Qualato.Droid
                     webshops.Add(new WebshopModel("-951", Resource.String.noneFound.GetString(), null, null, null));
                 }
 
-                _adapter.Items.AddRange(webshops);
+                RunOnUiThread(() => _adapter.Items.AddRange(webshops));
                 FinalizeDataChange(item);
 
                 return true;
@@ -370,8 +377,8 @@ namespace Qualato.Droid
             SearchView.QueryTextSubmitEventArgs queryTextSubmitEventArgs)
         {
             var result = await _webshopService.Search(queryTextSubmitEventArgs.Query);
-            // Only an "invalid_token" failure goes to login. Other failures carry on and read
-            // result.Result.
+            // Only an "invalid_token" failure goes to login. Other failures carry on as an empty
+            // result.
             if (!result.Success && result.Reason == "invalid_token")
             {
                 ShowLogin();
@@ -381,9 +388,9 @@ namespace Qualato.Droid
             _adapter.Items.Clear();
             _recyclerView.GetAdapter().NotifyDataSetChanged();
 
-            _adapter.Items.AddRange(result.Result);
-            // An empty result shows the "-951" placeholder instead of a blank grid.
-            if (result.Result.Length < 1)
+            _adapter.Items.AddRange(result.Result ?? new WebshopModel[0]);
+            // An empty or failed result shows the "-951" placeholder instead of a blank grid.
+            if (result.Result == null || result.Result.Length < 1)
             {
                 _adapter.Items.Add(new WebshopModel("-951", Resource.String.noneFound.GetString(), null, null, null));
             }

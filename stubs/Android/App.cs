@@ -85,6 +85,8 @@ namespace Android.App
         }
 
         public void Hide() => Phone.Dialogs.Remove(this);
+
+        public void Dismiss() => Phone.Dialogs.Remove(this);
     }
 
     public class SearchManager : Java.Lang.Object
@@ -171,7 +173,8 @@ namespace Android.Content.PM
     public enum ConfigChanges
     {
         Orientation = 0x80,
-        ScreenLayout = 0x100
+        ScreenLayout = 0x100,
+        ScreenSize = 0x400
     }
 }
 

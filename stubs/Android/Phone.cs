@@ -173,7 +173,8 @@ namespace AndroidStub
         {
             Landscape = !Landscape;
             var activity = Top;
-            if (activity.GetType().GetCustomAttribute<ActivityAttribute>().ConfigurationChanges.HasFlag(ConfigChanges.Orientation))
+            // Rotating changes the screen size too, so the activity must handle both to keep running.
+            if (activity.GetType().GetCustomAttribute<ActivityAttribute>().ConfigurationChanges.HasFlag(ConfigChanges.Orientation | ConfigChanges.ScreenSize))
             {
                 activity.OnConfigurationChanged(activity.Resources.Configuration);
             }

@@ -116,6 +116,10 @@ namespace Qualato.Tests
             Assert.Equal("Webshops", Phone.Top.Title);
             Assert.Equal("Bob Smit", Text("nav_username"));
             Assert.Equal("bob@shopper.nl", Text("nav_email"));
+
+            StandIns.Offline(() => Phone.Run(() => Phone.Top.StartActivity(typeof(WebshopOverviewActivity))));
+            Assert.Equal("Unknown", Text("nav_username"));
+            Assert.Contains("allWebshopList: 0 items", Phone.Screen());
         }
 
         [Fact]
@@ -139,6 +143,14 @@ namespace Qualato.Tests
             Phone.Rotate();
             Assert.Contains("10 items, 2 columns", Phone.Screen());
             Assert.Same(overview, Phone.Top);
+
+            // Rotated while the next overview still loads.
+            Phone.Run(() =>
+            {
+                overview.StartActivity(typeof(WebshopOverviewActivity));
+                Phone.Looper.Post(_ => Phone.Rotate(), null);
+            });
+            Assert.Contains("10 items, 3 columns", Phone.Screen());
         }
 
         [Fact]
@@ -220,6 +232,8 @@ namespace Qualato.Tests
             Assert.Equal(new[] { "Shoe Corner", "Sport Corner" }, Names());
 
             Phone.Search("nothing like it");
+            Assert.Equal(new[] { "No webshops found" }, Names());
+            StandIns.Offline(() => Phone.Search("corner"));
             Assert.Equal(new[] { "No webshops found" }, Names());
 
             Phone.Drawer(0, 3);

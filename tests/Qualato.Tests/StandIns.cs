@@ -28,6 +28,22 @@ namespace Qualato.Tests
         public static string Url => Started.Value;
 
         /// <summary>
+        /// Runs the action while the service can't be reached, as on a lost connection.
+        /// </summary>
+        public static void Offline(Action action)
+        {
+            Environment.SetEnvironmentVariable("QUALATO_API_URL", "http://127.0.0.1:9/");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("QUALATO_API_URL", Url);
+            }
+        }
+
+        /// <summary>
         /// Ends the current session on the service, as a refresh elsewhere does, leaving Session's old token.
         /// </summary>
         public static void EndSession()

@@ -79,14 +79,14 @@ namespace Qualato.Droid.Adapter
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-
             if (ItemView != null)
             {
                 ItemView.Click -= HandleClick;
             }
 
             _listener = null;
+
+            base.Dispose(disposing);
         }
 
         private void HandleClick(object sender, EventArgs e)
