@@ -388,9 +388,10 @@ namespace Qualato.Droid
             _adapter.Items.Clear();
             _recyclerView.GetAdapter().NotifyDataSetChanged();
 
-            _adapter.Items.AddRange(result.Result ?? new WebshopModel[0]);
+            var webshops = result.Result ?? new WebshopModel[0];
+            _adapter.Items.AddRange(webshops);
             // An empty or failed result shows the "-951" placeholder instead of a blank grid.
-            if (result.Result == null || result.Result.Length < 1)
+            if (webshops.Length < 1)
             {
                 _adapter.Items.Add(new WebshopModel("-951", Resource.String.noneFound.GetString(), null, null, null));
             }

@@ -126,22 +126,17 @@ namespace Qualato.Tests
         }
 
         [Fact]
-        public async Task UnreachableService_GivesInvalidData()
+        public void UnreachableService_GivesInvalidData()
         {
             // Nothing listens on port 9; a wrong path gets a 404 with an empty body.
             foreach (var url in new[] { "http://127.0.0.1:9/", StandIns.Url + "missing/" })
             {
-                Environment.SetEnvironmentVariable("QUALATO_API_URL", url);
-                try
+                StandIns.Offline(() =>
                 {
-                    var result = await _users.Login("anna.devries@example.com", "welkom01", Device.Android);
+                    var result = _users.Login("anna.devries@example.com", "welkom01", Device.Android).GetAwaiter().GetResult();
                     Assert.False(result.Success);
                     Assert.Equal("invalid_data", result.Reason);
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("QUALATO_API_URL", StandIns.Url);
-                }
+                }, url);
             }
         }
 

@@ -28,11 +28,12 @@ namespace Qualato.Tests
         public static string Url => Started.Value;
 
         /// <summary>
-        /// Runs the action while the service can't be reached, as on a lost connection.
+        /// Runs the action while the client asks url instead of the service, by default a port that
+        /// nothing listens on, as on a lost connection.
         /// </summary>
-        public static void Offline(Action action)
+        public static void Offline(Action action, string url = "http://127.0.0.1:9/")
         {
-            Environment.SetEnvironmentVariable("QUALATO_API_URL", "http://127.0.0.1:9/");
+            Environment.SetEnvironmentVariable("QUALATO_API_URL", url);
             try
             {
                 action();
