@@ -171,8 +171,8 @@ namespace Qualato.Droid
             }
 
             string url = result.Result.Url;
-            var uri = new Intent(Intent.ActionView, url.ToAndroidUri());
-            StartActivity(uri);
+            var intent = new Intent(Intent.ActionView, url.ToAndroidUri());
+            StartActivity(intent);
         }
 
         public bool OnNavigationItemSelected(IMenuItem menuItem)
